@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Martian.SOA.Events;
+using Synua.Core.SOA;
 using Synua.Core.QA;
 using Synua.Runtime.Events;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using SOA.Events;
 using UnityEngine;
 using Synua.Core.SOA;
 
