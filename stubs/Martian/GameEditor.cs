@@ -2,6 +2,7 @@
 // Each cheat changes the one plain piece of state its name says.
 using System;
 using System.Collections.Generic;
+using Martian.QA;
 using UnityEngine;
 
 namespace Martian
@@ -35,8 +36,19 @@ namespace Martian
         public void TeleportToEnemyBase() => Game.s.client.atEnemyBase = true;
         public void KillAllBots() => Game.s.otherPlayers.RemoveAll(p => p.isBot);
 
-        public void ForceEndRound() => Game.s.roundEnded = true;
-        public void GrabEnemyFlag() => Game.s.client.hasEnemyFlag = true;
+        public void ForceEndRound()
+        {
+            Game.s.roundEnded = true;
+            if (GameEventRaiser.s != null)
+                GameEventRaiser.s.RaiseRoundEnded();
+        }
+
+        public void GrabEnemyFlag()
+        {
+            Game.s.client.hasEnemyFlag = true;
+            if (GameEventRaiser.s != null)
+                GameEventRaiser.s.RaiseFlagGrabbed();
+        }
 
         public object SpawnNetworkBotCheat()
         {

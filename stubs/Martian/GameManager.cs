@@ -1,4 +1,5 @@
 // Plain stand-in for the rest of the Martian game (its game manager): not the game's code.
+using Martian.QA;
 using UnityEngine;
 
 namespace Martian
@@ -17,6 +18,8 @@ namespace Martian
         public void LeaveRoom(bool rejoin)
         {
             inRoom = false;
+            if (GameEventRaiser.s != null)
+                GameEventRaiser.s.RaiseLeftRoom();
         }
     }
 }

@@ -1,4 +1,5 @@
 // Plain stand-in for the rest of the Martian game (its main menu): not the game's code.
+using Martian.QA;
 using UnityEngine;
 
 namespace Martian
@@ -24,6 +25,8 @@ namespace Martian
         public void createRoom(int mapIndex)
         {
             roomMap = mapIndex;
+            if (GameEventRaiser.s != null)
+                GameEventRaiser.s.RaiseJoinedRoom();
         }
     }
 }
