@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Martian.QA;
 using UnityEngine;
 
 namespace Martian.QA
@@ -291,8 +290,8 @@ namespace Martian.QA
                 var raw = _gameOtherPlayersField.GetValue(g) as System.Collections.IEnumerable;
                 if (raw != null)
                     foreach (var p in raw) AddPlayer(p);
-                var anyDupActor = actorIds.Count != new System.Collections.Generic.HashSet<int>(actorIds).Count;
-                var anyDupName = nameKeys.Count != new System.Collections.Generic.HashSet<string>(nameKeys).Count;
+                var anyDupActor = actorIds.Count != new HashSet<int>(actorIds).Count;
+                var anyDupName = nameKeys.Count != new HashSet<string>(nameKeys).Count;
                 return new { ok = true, cheat = "getRoster", count = entries.Count, roster = entries, hasDuplicateActor = anyDupActor, hasDuplicateNicknameTeam = anyDupName };
             });
 
@@ -387,7 +386,7 @@ namespace Martian.QA
                     : null;
                 object targetArg = sendType != null
                     ? Enum.ToObject(sendType, 0)
-                    : (object)0;
+                    : 0;
                 _chatSendMethod.Invoke(mg, new[] { targetArg });
                 return new { ok = true, cheat = "sendChat" };
             });
